@@ -85,8 +85,8 @@ namespace MemCleanApp
         // MemClean.exe 자신의 경로
         private static string Application_ExecutablePath()
         {
-            try { return Process.GetCurrentProcess().MainModule.FileName; }
-            catch { return Application.ExecutablePath; }
+            try { return Application.ExecutablePath; }
+            catch { return Process.GetCurrentProcess().MainModule.FileName; }
         }
 
         private static string RunSchtasks(string args, out int exitCode)
