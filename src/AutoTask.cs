@@ -54,7 +54,7 @@ namespace MemCleanApp
 
         public static bool Enable(int hours, out string message)
         {
-            string exe = Application_ExecutablePath();
+            string exe = GetExecutablePath();
             // /IT : 로그인된 사용자의 세션에서 실행
             // /RL HIGHEST : 시스템 메모리를 손대려면 관리자 권한으로 실행해야 한다
             string args = string.Format(
@@ -83,7 +83,7 @@ namespace MemCleanApp
         }
 
         // MemClean.exe 자신의 경로
-        private static string Application_ExecutablePath()
+        private static string GetExecutablePath()
         {
             try { return Application.ExecutablePath; }
             catch { return Process.GetCurrentProcess().MainModule.FileName; }
@@ -135,7 +135,7 @@ namespace MemCleanApp
         {
             try
             {
-                string dir = Path.GetDirectoryName(Application_ExecutablePath());
+                string dir = Path.GetDirectoryName(GetExecutablePath());
                 File.AppendAllText(Path.Combine(dir, "autoclean.log"),
                     DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "  " + text + Environment.NewLine,
                     Encoding.UTF8);
